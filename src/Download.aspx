@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="Welririx.DownloadAttachment.Download" %>
+<form id="frmDownload" runat="server"></form>
