@@ -79,13 +79,12 @@ namespace Welririx.DownloadAttachment {
             Response.AppendHeader("Content-Length", this.data.Length.ToString());
             Response.BinaryWrite(this.data);
             Response.Flush();
-            Response.End();
-
             ServerApplication.LogEntry(Group, ResultSeverity.Information, 0, string.Format("Successfully uploaded file '{0}' to client.  ContentType: {1}.  ShowOpenDialog: {2}.  SessionID: {3}",
                                                                 this.fileName,
                                                                 this.contentType,
                                                                 this.showOpenDialog.ToString(),
                                                                 this.sessionKey));
+            Response.End();
         }
 
         private void LogError(string message, Exception ex) { VisualApplet.OpenErrorBox(ex, this); }
