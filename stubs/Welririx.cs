@@ -18,7 +18,7 @@ namespace Welririx.Core.Security {
     // The sign-in service's plain stand-in: ASP.NET's forms authentication knows the user.
     public static class UserSecurityService {
         public static bool IsCurrentUserAvailable {
-            get { return HttpContext.Current.User != null && HttpContext.Current.User.Identity.IsAuthenticated; }
+            get { return HttpContext.Current.Request.IsAuthenticated; }
         }
     }
 }
