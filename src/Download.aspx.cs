@@ -29,6 +29,9 @@ namespace Welririx.DownloadAttachment {
                 this.ExtractData();
                 this.SendToResponse();
             } 
+            catch (System.Threading.ThreadAbortException) {
+                throw;
+            }
             catch (Exception ex) {
                 VisualApplet.OpenErrorBox(ex, this);
             }
@@ -68,14 +71,15 @@ namespace Welririx.DownloadAttachment {
             }
 
             parameter = Request.QueryString["showOpenDialog"];
-            if (parameter != null) {
-                bool.TryParse(parameter.ToString(), out this.showOpenDialog);
+            if (parameter != null && bool.TryParse(parameter.ToString(), out bool showOpenDialog)) {
+                this.showOpenDialog = showOpenDialog;
             }
         }
 
         private void SendToResponse() {
             Response.ContentType = this.contentType;
-            Response.AppendHeader("Content-Disposition", (this.showOpenDialog ? "attachment;" : "inline;") + "filename=" + this.fileName);
+            Response.AppendHeader("Content-Disposition", (this.showOpenDialog ? "attachment;" : "inline;") + "filename=\"" + this.fileName.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
+            Response.AppendHeader("Content-Security-Policy", "script-src 'none'");
             Response.AppendHeader("Content-Length", this.data.Length.ToString());
             Response.BinaryWrite(this.data);
             Response.Flush();
