@@ -45,25 +45,25 @@ namespace Welririx.DownloadAttachment {
 
         #region Local Methods
         private void ExtractData() {
-            object parameter = Request.QueryString["contentType"];
+            string parameter = Request.QueryString["contentType"];
             if (parameter == null) {
                 throw new ArgumentNullException("contentType", "contentType is required to download a file");
             } else {
-                this.contentType = parameter.ToString();
+                this.contentType = parameter;
             }
 
             parameter = Request.QueryString["fileName"];
             if (parameter == null) {
                 throw new ArgumentNullException("fileName", "fileName is required to download a file");
             } else {
-                this.fileName = parameter.ToString();
+                this.fileName = parameter;
             }
 
             parameter = Request.QueryString["sessionKey"];
             if (parameter == null) {
                 throw new ArgumentNullException("sessionKey", "sessionKey is required to download a file");
             } else {
-                this.sessionKey = parameter.ToString();
+                this.sessionKey = parameter;
                 this.data = Session[this.sessionKey] as byte[];
                 if (this.data == null) {
                     throw new ApplicationException("The data in session key " + this.sessionKey + " does not contain data of type System.Byte[]");
@@ -71,7 +71,7 @@ namespace Welririx.DownloadAttachment {
             }
 
             parameter = Request.QueryString["showOpenDialog"];
-            if (parameter != null && bool.TryParse(parameter.ToString(), out bool showOpenDialog)) {
+            if (parameter != null && bool.TryParse(parameter, out bool showOpenDialog)) {
                 this.showOpenDialog = showOpenDialog;
             }
         }
