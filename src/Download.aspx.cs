@@ -71,7 +71,7 @@ namespace Welririx.DownloadAttachment {
             }
 
             parameter = Request.QueryString["showOpenDialog"];
-            if (parameter != null && bool.TryParse(parameter, out bool showOpenDialog)) {
+            if (bool.TryParse(parameter, out bool showOpenDialog)) {
                 this.showOpenDialog = showOpenDialog;
             }
         }
